@@ -111,12 +111,12 @@ public class Refugee : MonoBehaviour, ITarget {
 	}
 	public float goldPercentageReward {
 		get {
-			return statusValues [(int)RefugeeStatus.Status.Gold] * Random.GetFloat (0.5f, 1.5f);;
+			return statusValues [(int)RefugeeStatus.Status.GoldPercentageReward] * Random.GetFloat (0.5f, 1.5f);;
 		}
 	}
 	public int lifeReward {
 		get {
-			return (int)statusValues [(int)RefugeeStatus.Status.Torch];
+			return (int)statusValues [(int)RefugeeStatus.Status.LifeReward];
 		}
 	}
 	public int bloodType {
