@@ -30,6 +30,7 @@ public class Title : MonoBehaviour
 		title.localScale = new Vector3(ratio, ratio, 1.0f);
 
 		buttonPlay.onClick.AddListener(OnClickPlay);
+		canvas.FindChild("Button Reset").GetComponent<Button>().onClick.AddListener(OnClickReset);
 		buttonSkipOpening.gameObject.SetActive(false);
 		imageSkipOpening.SetActive(false);
 
