@@ -274,7 +274,7 @@ public class Enemy : MonoBehaviour, ITarget
 		}
 		
 		isHaste = true;
-		Invoke("OnSpeedUpEnd", 2.0f);
+		Invoke("OnSpeedUpEnd", time);
 	}
 	
 	private void SetCurve(int direction)
