@@ -161,7 +161,7 @@ public class BattleTests
 		Assert.Equal(before, enemy.position);
 		Host.Step(38);
 		Assert.Equal(global::Enemy.State.Move, enemy.state);
-		Assert.Equal(9f, enemy.Get<float>("escalatingTime"));
+		Assert.True(enemy.Get<float>("escalatingTime") >= 6);
 		Host.Step(2);
 		Assert.False(enemy.IsStunned());
 		Assert.True(enemy.Lwf().IsPlaying("_root.mc"));

@@ -209,6 +209,7 @@ public class StartTests
 		Assert.Equal(0, Play.Count("One shot audio"));
 		Audio.SetMuteSfx(true);
 		Audio.PlaySfx("sfx click");
+		Audio.SetMuteSfx(false);
 		Assert.Equal(0, Play.Count("One shot audio"));
 	}
 
