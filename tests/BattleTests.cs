@@ -57,8 +57,9 @@ public class BattleTests
 		hero.Shoot(1.2f);
 		Assert.Equal((null, 1.2f, 0.8f), shots[0]);
 		Assert.Equal("shoot", hero.Get<LWFObject>("upperLwfObject").GetLabel("mc"));
+		Host.Step(0.4f);
 		Assert.False(hero.IsShootReady());
-		Host.Step(0.5f);
+		Host.Step(0.1f);
 		Assert.True(hero.IsShootReady());
 		hero.Shoot(new List<ITarget> { Enemy(global::Enemy.Id.ZombieBoy), Enemy(global::Enemy.Id.Wolf) });
 		Assert.Equal(3, shots.Count);
@@ -217,7 +218,7 @@ public class BattleTests
 		EnemyStatus.Introduce(global::Enemy.Id.Giant);
 		Assert.True(EnemyStatus.IsIntroduced(global::Enemy.Id.Giant));
 		Assert.Equal(new[] { "Very Slow", "Slow", "Medium", "Fast", "Very Fast" },
-			new[] { global::Enemy.Id.Giant, global::Enemy.Id.ZombieBoy, global::Enemy.Id.ZombieGirl, global::Enemy.Id.Flyer, global::Enemy.Id.Wolf }.Select(EnemyStatus.GetSpeedCategory));
+			new[] { global::Enemy.Id.Giant, global::Enemy.Id.Summoner, global::Enemy.Id.MegaBoy, global::Enemy.Id.Flyer, global::Enemy.Id.Wolf }.Select(EnemyStatus.GetSpeedCategory));
 		Assert.Equal("- Runs when the shield breaks.\n", EnemyStatus.GetInfo(global::Enemy.Id.Defender).Split('\n', 2)[1]);
 	}
 
@@ -239,6 +240,7 @@ public class BattleTests
 		Assert.Equal(global::Boss.Action.Summon, actions[0]);
 		Assert.Equal(4, actions.Skip(1).Take(4).Distinct().Count());
 
+		boss.Lwf().DispatchEvent("castComplete");
 		boss.ReduceHp(20000);
 		Assert.Equal(global::Boss.State.Dead, boss.state);
 		Assert.False(boss.targetable);

@@ -70,6 +70,14 @@ static class Play
 		return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 	}
 
+	/// <summary>
+	/// The clips of the sound effects playing.
+	/// </summary>
+	public static string[] Sounds()
+	{
+		return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.name == "One shot audio").Select(s => s.clip.name).ToArray();
+	}
+
 	public static int Count(string name)
 	{
 		return UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name);

@@ -34,6 +34,7 @@ public class StartTests
 		Assert.NotNull(IAPManager.Instance);
 		Data.AddGold(25);
 		Data.Save();
+		Data.New();
 
 		Play.Boot(file);
 		Assert.Equal(uid, PlayerPrefsX.GetString("uid"));
@@ -136,6 +137,7 @@ public class StartTests
 		Stage.Clear(2);
 		Audio.SetSfxVolume(0.25f);
 		Data.Save();
+		Data.New();
 
 		Play.Boot(file);
 		Assert.Equal(11, Data.GetGem());

@@ -195,12 +195,14 @@ public class WidgetTests
 		badge.DispatchEvent("trigger");
 		Assert.True(gems[2].gameObject.activeSelf);
 		Assert.Equal(("show", null), (gems[0].GetLabel("_root.mc"), gems[1].GetLabel("_root.mc")));
-		for (int i = 0; i < 3; i++)
-		{
-			gems[i].DispatchEvent("complete");
-			Host.Step(0.72f);
-		}
+		Assert.Equal(new[] { "sfx gem 1" }, Play.Sounds());
+		gems[0].DispatchEvent("complete");
+		Host.Step(0.72f);
+		gems[1].DispatchEvent("complete");
+		Host.Step(0.72f);
 		Assert.Equal("show", gems[2].GetLabel("_root.mc"));
+		Assert.Equal(new[] { "sfx gem 2" }, Play.Sounds());
+		gems[2].DispatchEvent("complete");
 		Assert.True(victory.transform.FindChild("Shine").gameObject.activeSelf);
 		Assert.Equal("finish", badge.GetLabel("_root.mc"));
 		badge.DispatchEvent("finish");

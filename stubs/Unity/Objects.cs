@@ -52,11 +52,6 @@ namespace UnityEngine
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
-		public override string ToString()
-		{
-			return name;
-		}
-
 		public static GameObject Instantiate(GameObject original)
 		{
 			return Host.Copy(original);
