@@ -52,12 +52,10 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public readonly string id;
-		public readonly ProductType type;
 
-		internal ProductDefinition(string id, ProductType type)
+		internal ProductDefinition(string id)
 		{
 			this.id = id;
-			this.type = type;
 		}
 	}
 
@@ -100,7 +98,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			products.Add(new Product(new ProductDefinition(id, type)));
+			products.Add(new Product(new ProductDefinition(id)));
 			return this;
 		}
 	}
