@@ -182,6 +182,7 @@ public class Ability : MonoBehaviour
     /// </summary>
     public void RefreshCooldown()
     {
+        CancelInvoke("OnCooldownComplete");
         OnCooldownComplete();
     }
 

@@ -421,7 +421,15 @@ public class BattleTests
 		Assert.False(fill.gameObject.activeSelf);
 
 		bomb.GetComponent<Button>().onClick.Invoke();
+		bomb.StartCooldown();
+		Host.Step(10f);
 		bomb.RefreshCooldown();
+		Assert.True(bomb.GetComponent<Button>().interactable);
+		bomb.GetComponent<Button>().onClick.Invoke();
+		bomb.StartCooldown();
+		Host.Step(5.5f);
+		Assert.False(bomb.GetComponent<Button>().interactable);
+		Host.Step(10f);
 		Assert.True(bomb.GetComponent<Button>().interactable);
 	}
 
