@@ -183,17 +183,24 @@ public class ProgressTests
 	{
 		Play.Boot();
 		Stage.Select(Stage.TotalStage);
-		Stage.Start();
 		Assert.True(Stage.IsSurvival());
-		int cost = 0;
-		while (!Stage.IsEnd())
+		int cost;
+		do
 		{
-			Enemy.Id enemy = Stage.SpawnEnemy();
-			Assert.NotEqual(Enemy.Id.Child, enemy);
-			cost += (int)EnemyStatus.GetStatusValue(enemy, EnemyStatus.Status.Hp);
+			Stage.Start();
+			cost = 0;
+			while (!Stage.IsEnd())
+			{
+				Enemy.Id enemy = Stage.SpawnEnemy();
+				Assert.NotEqual(Enemy.Id.Child, enemy);
+				cost += (int)EnemyStatus.GetStatusValue(enemy, EnemyStatus.Status.Hp);
+			}
+			Assert.InRange(cost, 1001, 2000);
 		}
-		Assert.InRange(cost, 1001, 2000);
-		for (int i = 0; i < 15; i++) Stage.NextSurvivalWave();
+		while (cost <= 1500);
+		Stage.NextSurvivalWave();
+		Assert.False(Stage.IsEnd());
+		for (int i = 0; i < 14; i++) Stage.NextSurvivalWave();
 		Assert.Equal(16, Stage.GetCurrentWave());
 		Assert.Equal(0.4f, Stage.GetCurrentInterval(), 3);
 		Stage.SubmitSurvivalWave();
