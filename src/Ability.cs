@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -51,7 +52,7 @@ public class Ability : MonoBehaviour
             XElement abilityElem = AbilityElem.ElementAt(i);
             nameList[i] = abilityElem.Element("name").Value.Trim();
             descriptionList[i] = abilityElem.Element("description").Value.Trim();
-            cooldownList[i] = float.Parse(abilityElem.Element("cooldown").Value);
+            cooldownList[i] = float.Parse(abilityElem.Element("cooldown").Value, CultureInfo.InvariantCulture);
             unlockingStageList[i] = int.Parse(abilityElem.Element("unlockingstage").Value);
         }
     }

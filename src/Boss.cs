@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Xml.Linq;
 using LWF;
 using UnityEngine;
@@ -84,17 +85,17 @@ public class Boss : MonoBehaviour, ITarget
         XDocument xDocument = XDocument.Parse(textAsset.text);
         _name = xDocument.Root.Element("name").Value;
         _maxHp = int.Parse(xDocument.Root.Element("hp").Value);
-        actionSpeed = float.Parse(xDocument.Root.Element("actionspeed").Value);
+        actionSpeed = float.Parse(xDocument.Root.Element("actionspeed").Value, CultureInfo.InvariantCulture);
         baseCharge = int.Parse(xDocument.Root.Element("basecharge").Value);
-        summonInterval = float.Parse(xDocument.Root.Element("summoninterval").Value);
+        summonInterval = float.Parse(xDocument.Root.Element("summoninterval").Value, CultureInfo.InvariantCulture);
         tombHp = int.Parse(xDocument.Root.Element("tombhp").Value);
-        tombInterval = float.Parse(xDocument.Root.Element("tombinterval").Value);
-        speedUpMultiplier = float.Parse(xDocument.Root.Element("speedupmultiplier").Value);
-        float x = float.Parse(xDocument.Root.Element("width").Value);
-        float y = float.Parse(xDocument.Root.Element("height").Value);
+        tombInterval = float.Parse(xDocument.Root.Element("tombinterval").Value, CultureInfo.InvariantCulture);
+        speedUpMultiplier = float.Parse(xDocument.Root.Element("speedupmultiplier").Value, CultureInfo.InvariantCulture);
+        float x = float.Parse(xDocument.Root.Element("width").Value, CultureInfo.InvariantCulture);
+        float y = float.Parse(xDocument.Root.Element("height").Value, CultureInfo.InvariantCulture);
         size = new Vector2(x, y);
-        x = float.Parse(xDocument.Root.Element("tombwidth").Value);
-        y = float.Parse(xDocument.Root.Element("tombheight").Value);
+        x = float.Parse(xDocument.Root.Element("tombwidth").Value, CultureInfo.InvariantCulture);
+        y = float.Parse(xDocument.Root.Element("tombheight").Value, CultureInfo.InvariantCulture);
         tombSize = new Vector2(x, y);
         summonCountList = new int[4];
         IEnumerable<XElement> enumerable = xDocument.Root.Element("summoncount").Elements("value");
@@ -106,19 +107,19 @@ public class Boss : MonoBehaviour, ITarget
         enumerable = xDocument.Root.Element("tombrange").Elements("value");
         for (int j = 0; j < 4; j++)
         {
-            tombRangeList[j] = float.Parse(enumerable.ElementAt(j).Value);
+            tombRangeList[j] = float.Parse(enumerable.ElementAt(j).Value, CultureInfo.InvariantCulture);
         }
         healAmountList = new float[4];
         enumerable = xDocument.Root.Element("healamount").Elements("value");
         for (int k = 0; k < 4; k++)
         {
-            healAmountList[k] = float.Parse(enumerable.ElementAt(k).Value);
+            healAmountList[k] = float.Parse(enumerable.ElementAt(k).Value, CultureInfo.InvariantCulture);
         }
         speedUpDurationList = new float[4];
         enumerable = xDocument.Root.Element("speedupduration").Elements("value");
         for (int l = 0; l < 4; l++)
         {
-            speedUpDurationList[l] = float.Parse(enumerable.ElementAt(l).Value);
+            speedUpDurationList[l] = float.Parse(enumerable.ElementAt(l).Value, CultureInfo.InvariantCulture);
         }
     }
 

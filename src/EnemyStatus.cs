@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml.Linq;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Static store for the 21 enemy types, indexed by Enemy.Id and read from XML/Enemy, plus flags for
@@ -58,10 +59,10 @@ public class EnemyStatus
 			
 			var statusList = enemy.Element("statuslist").Elements("status");
 			for (int j = 0; j < 4; j++)
-				statusValuesList[i, j] = float.Parse(statusList.ElementAt(j).Value);
+				statusValuesList[i, j] = float.Parse(statusList.ElementAt(j).Value, CultureInfo.InvariantCulture);
 			
-			float width = float.Parse(enemy.Element("width").Value);
-			float height = float.Parse(enemy.Element("height").Value);
+			float width = float.Parse(enemy.Element("width").Value, CultureInfo.InvariantCulture);
+			float height = float.Parse(enemy.Element("height").Value, CultureInfo.InvariantCulture);
 			sizeList[i] = new Vector2(width, height);
 		}
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Linq;
+using System.Globalization;
 using System.Xml.Linq;
 using System.Collections.Generic;
 
@@ -86,13 +87,13 @@ public class HeroStatus
 						// SkillChance 15 for that level.
 						string[] values = valueList.ElementAt(k).Value.Split(',');
 						
-						statusValueList[i, j, k] = float.Parse(values[0]);	// Skill
-						statusValueList[i, j + 1, k] = float.Parse(values[1]);	// Skill chance
+						statusValueList[i, j, k] = float.Parse(values[0], CultureInfo.InvariantCulture);	// Skill
+						statusValueList[i, j + 1, k] = float.Parse(values[1], CultureInfo.InvariantCulture);	// Skill chance
 					}
 					// Set single type of value
 					else
 					{						
-						statusValueList[i, j, k] = float.Parse(valueList.ElementAt(k).Value);
+						statusValueList[i, j, k] = float.Parse(valueList.ElementAt(k).Value, CultureInfo.InvariantCulture);
 					}
 				}
 				

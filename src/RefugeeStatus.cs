@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml.Linq;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Static store for the two refugee types read from XML/Refugee, plus introduced flags; every
@@ -49,10 +50,10 @@ public class RefugeeStatus : MonoBehaviour
 			
 			var statusList = refugee.Element("statuslist").Elements("status");
 			for (int j = 0; j < 4; j++)
-				statusValuesList[i, j] = float.Parse(statusList.ElementAt(j).Value);
+				statusValuesList[i, j] = float.Parse(statusList.ElementAt(j).Value, CultureInfo.InvariantCulture);
 			
-			float width = float.Parse(refugee.Element("width").Value);
-			float height = float.Parse(refugee.Element("height").Value);
+			float width = float.Parse(refugee.Element("width").Value, CultureInfo.InvariantCulture);
+			float height = float.Parse(refugee.Element("height").Value, CultureInfo.InvariantCulture);
 			sizeList[i] = new Vector2(width, height);
 		}
 	}

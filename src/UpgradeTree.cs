@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml.Linq;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Static upgrade levels for six branches; level 0 means none bought, and data rows are indexed 1
@@ -52,7 +53,7 @@ public class UpgradeTree
 
 				titleList[i, j] = child2.Element("title").Value.Trim();
 				descriptionList[i, j] = child2.Element("description").Value.Trim();
-				valueList[i, j] = float.Parse(child2.Element("value").Value);
+				valueList[i, j] = float.Parse(child2.Element("value").Value, CultureInfo.InvariantCulture);
 				costList[i, j] = int.Parse(child2.Element("cost").Value);
 
 				// The value is written into the description once, at load time, using the current

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml.Linq;
 using System.Linq;
+using System.Globalization;
 using UnityEngine.SocialPlatforms.GameCenter;
 
 /// <summary>
@@ -65,7 +66,7 @@ public class Stage
 			// read below instead.
 			if (i < TotalStage)
 			{
-				intervalList[i] = float.Parse(child.Element("interval").Value);
+				intervalList[i] = float.Parse(child.Element("interval").Value, CultureInfo.InvariantCulture);
 
 				XElement enemylist = child.Element("enemylist");
 				{
@@ -86,8 +87,8 @@ public class Stage
 
 		// TotalStage - 1 is the zero-based position of the survival stage element.
 		XElement survivalStage = stageTree.ElementAt(TotalStage - 1);
-		survivalBaseInterval = float.Parse(survivalStage.Element("baseinterval").Value);
-		survivalIntervalIncrement = float.Parse(survivalStage.Element("intervalincrement").Value);
+		survivalBaseInterval = float.Parse(survivalStage.Element("baseinterval").Value, CultureInfo.InvariantCulture);
+		survivalIntervalIncrement = float.Parse(survivalStage.Element("intervalincrement").Value, CultureInfo.InvariantCulture);
 		survivalBaseValue = int.Parse(survivalStage.Element("basevalue").Value);
 		survivalValueIncrement = int.Parse(survivalStage.Element("valueincrement").Value);
 	}

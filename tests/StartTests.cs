@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -39,6 +40,20 @@ public class StartTests
 		Play.Boot(file);
 		Assert.Equal(uid, PlayerPrefsX.GetString("uid"));
 		Assert.Equal(75, Data.GetGold());
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Play.Boot();
+			Assert.Equal((0.012f, 0.8f), (EnemyStatus.GetStatusValue(Enemy.Id.ZombieBoy, EnemyStatus.Status.Speed), EnemyStatus.GetSize(Enemy.Id.ZombieBoy).x));
+			Assert.Equal(0.012f, RefugeeStatus.GetStatusValue(Refugee.Id.Normal, RefugeeStatus.Status.Speed));
+			Assert.Equal(1.2f, UpgradeTree.GetValue(UpgradeTree.Branch.Refugee, 1));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
