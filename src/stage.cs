@@ -235,7 +235,7 @@ public class Stage
 	public static void NextSurvivalWave()
 	{
 		wave++;
-		value += survivalValueIncrement;
+		value = survivalBaseValue + (wave - 1) * survivalValueIncrement;
 		// The interval stops shrinking once it is no longer above MaxInterval + 0.1; the last step
 		// can take it below that line.
 		if (interval > MaxInterval + 0.1f)

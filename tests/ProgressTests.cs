@@ -199,7 +199,9 @@ public class ProgressTests
 		}
 		while (cost <= 1500);
 		Stage.NextSurvivalWave();
-		Assert.False(Stage.IsEnd());
+		cost = 0;
+		while (!Stage.IsEnd()) cost += (int)EnemyStatus.GetStatusValue(Stage.SpawnEnemy(), EnemyStatus.Status.Hp);
+		Assert.InRange(cost, 2001, 3000);
 		for (int i = 0; i < 14; i++) Stage.NextSurvivalWave();
 		Assert.Equal(16, Stage.GetCurrentWave());
 		Assert.Equal(0.4f, Stage.GetCurrentInterval(), 3);
