@@ -17,7 +17,7 @@ public class Victory : MonoBehaviour {
     public void Show(int gem, bool noGem) {
         this.noGem = noGem;
         this.totalGem = gem;
-        gem = 0;
+        this.gem = 0;
         transform.FindChild("Shine").gameObject.SetActive(false);
         lwfBadge.AddEventHandler("trigger", OnBadgeTrigger);
         lwfBadge.AddEventHandler("finish", OnBadgeFinish);
@@ -72,6 +72,7 @@ public class Victory : MonoBehaviour {
     }
 
     private void OnBadgeComplete(Movie movie, Button button) {
+        lwfBadge.ClearEventHandler("complete");
         onComplete();
     }
 

@@ -188,8 +188,8 @@ public class WidgetTests
 		Victory victory = Victory();
 		LWFObject badge = victory.Lwf("lwfBadge");
 		LWFObject[] gems = victory.Get<LWFObject[]>("lwfGemList");
-		bool completed = false;
-		victory.onComplete += () => completed = true;
+		int completed = 0;
+		victory.onComplete += () => completed++;
 		victory.Show(3, false);
 		Assert.False(victory.transform.FindChild("Shine").gameObject.activeSelf);
 		badge.DispatchEvent("trigger");
@@ -208,7 +208,13 @@ public class WidgetTests
 		badge.DispatchEvent("finish");
 		Assert.False(victory.transform.FindChild("Shine").gameObject.activeSelf || gems[0].gameObject.activeSelf);
 		badge.DispatchEvent("complete");
-		Assert.True(completed);
+		Assert.Equal(1, completed);
+		Host.Step(1);
+		victory.Show(1, false);
+		badge.DispatchEvent("trigger");
+		Assert.Equal(new[] { "sfx gem 2" }, Play.Sounds());
+		badge.DispatchEvent("complete");
+		Assert.Equal(2, completed);
 
 		Victory none = Victory();
 		none.Show(0, true);
