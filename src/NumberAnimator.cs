@@ -23,7 +23,7 @@ public class NumberAnimator : MonoBehaviour {
     private void UpdateText() {
         currentValue += valueUpdate;
         if((valueUpdate < 0 && currentValue <= finalValue) ||
-            (valueUpdate > 0 && currentValue >= finalValue)) {
+            (valueUpdate >= 0 && currentValue >= finalValue)) {
             currentValue = finalValue;
             CancelInvoke("UpdateText");
             CancelInvoke("PlaySfx");

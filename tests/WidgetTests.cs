@@ -138,6 +138,9 @@ public class WidgetTests
 		Assert.Equal("1,500", text.text);
 		Host.Step(0.2f);
 		Assert.Equal(0, Play.Count("One shot audio"));
+		text.GetComponent<NumberAnimator>().StartAnimate(1500, 1500, 1, true);
+		Host.Step(0.2f);
+		Assert.Equal(0, Play.Count("One shot audio"));
 
 		Bar bar = Play.Bar(Play.Object("Unit"));
 		bar.value = 1.5f;
