@@ -94,7 +94,7 @@ public class Audio : MonoBehaviour
 	public static void SetMuteBgm(bool value)
 	{
 		bgmMuted = value;
-		activeBgm.SetMute(value);
+		if (activeBgm != null) activeBgm.SetMute(value);
 	}
 	
 	public static void SetMuteSfx(bool value)
@@ -129,7 +129,7 @@ public class Audio : MonoBehaviour
 			value = 1;
 		}
 		bgmVolume = value;
-		activeBgm.SetVolume(bgmVolume);
+		if (activeBgm != null) activeBgm.SetVolume(bgmVolume);
 	}
 
 	public static void SetSfxVolume(float value)

@@ -216,6 +216,8 @@ public class StartTests
 		Assert.InRange(source.volume, 0.2f, 0.6f);
 		Host.Step(0.3f);
 		Assert.True(Audio.activeBgm.Equals(null) && source.Equals(null));
+		Audio.SetBgmVolume(0.4f);
+		Assert.Equal(0.4f, Audio.GetBgmVolume());
 
 		Audio.PlaySfx("sfx click", true);
 		Audio.PlaySfx("sfx hero shot 1");

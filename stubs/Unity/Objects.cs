@@ -52,6 +52,16 @@ namespace UnityEngine
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
+		public static bool operator ==(Object a, Object b)
+		{
+			return ReferenceEquals(a, null) ? ReferenceEquals(b, null) || b.destroyed : a.Equals(b);
+		}
+
+		public static bool operator !=(Object a, Object b)
+		{
+			return !(a == b);
+		}
+
 		public static GameObject Instantiate(GameObject original)
 		{
 			return Host.Copy(original);

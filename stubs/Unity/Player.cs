@@ -57,16 +57,36 @@ namespace UnityEngine
 		}
 	}
 
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message)
+		{
+		}
+	}
+
 	public class AudioSource : Component
 	{
 		public AudioClip clip;
-		public float volume = 1;
+		private float _volume = 1;
 		public bool mute;
 		public bool loop;
 		public bool playOnAwake = true;
 		public float time;
 
 		public bool isPlaying { get; private set; }
+
+		/// <summary>
+		/// As in Unity, a destroyed source throws.
+		/// </summary>
+		public float volume
+		{
+			get { return _volume; }
+			set
+			{
+				if (destroyed) throw new MissingReferenceException("The AudioSource has been destroyed.");
+				_volume = value;
+			}
+		}
 
 		public void Play() { isPlaying = true; }
 		public void Pause() { isPlaying = false; }
