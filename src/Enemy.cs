@@ -504,6 +504,7 @@ public class Enemy : MonoBehaviour, ITarget
 	{
 		isHaste = false;
 		movement = new Vector3(speed * MainCamera.GetWidthScale(), 0);
+		if (state == State.Run) movement *= 1.5f;
 	}
 	
 	private void OnReveal()
