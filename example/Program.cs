@@ -49,7 +49,7 @@ static void Tap(string name)
 static void Report(string step)
 {
 	Bgm bgm = Audio.activeBgm;
-	string music = bgm == null || bgm.Equals(null) ? "none" : bgm.GetComponent<AudioSource>().clip.name;
+	string music = bgm == null ? "none" : bgm.GetComponent<AudioSource>().clip.name;
 	Console.WriteLine(step + ": scene " + (Host.Scene ?? "Title") + ", music " + music + ", gold " + Data.GetGold()
 		+ ", gems " + Data.GetGem() + ", stages cleared " + Stage.GetClearedCount());
 }
