@@ -97,29 +97,29 @@ public class Boss : MonoBehaviour, ITarget
         x = float.Parse(xDocument.Root.Element("tombwidth").Value, CultureInfo.InvariantCulture);
         y = float.Parse(xDocument.Root.Element("tombheight").Value, CultureInfo.InvariantCulture);
         tombSize = new Vector2(x, y);
-        summonCountList = new int[4];
-        IEnumerable<XElement> enumerable = xDocument.Root.Element("summoncount").Elements("value");
-        for (int i = 0; i < 4; i++)
+        summonCountList = new int[TotalHpLevel];
+        IEnumerable<XElement> values = xDocument.Root.Element("summoncount").Elements("value");
+        for (int i = 0; i < TotalHpLevel; i++)
         {
-            summonCountList[i] = int.Parse(enumerable.ElementAt(i).Value);
+            summonCountList[i] = int.Parse(values.ElementAt(i).Value);
         }
-        tombRangeList = new float[4];
-        enumerable = xDocument.Root.Element("tombrange").Elements("value");
-        for (int j = 0; j < 4; j++)
+        tombRangeList = new float[TotalHpLevel];
+        values = xDocument.Root.Element("tombrange").Elements("value");
+        for (int j = 0; j < TotalHpLevel; j++)
         {
-            tombRangeList[j] = float.Parse(enumerable.ElementAt(j).Value, CultureInfo.InvariantCulture);
+            tombRangeList[j] = float.Parse(values.ElementAt(j).Value, CultureInfo.InvariantCulture);
         }
-        healAmountList = new float[4];
-        enumerable = xDocument.Root.Element("healamount").Elements("value");
-        for (int k = 0; k < 4; k++)
+        healAmountList = new float[TotalHpLevel];
+        values = xDocument.Root.Element("healamount").Elements("value");
+        for (int k = 0; k < TotalHpLevel; k++)
         {
-            healAmountList[k] = float.Parse(enumerable.ElementAt(k).Value, CultureInfo.InvariantCulture);
+            healAmountList[k] = float.Parse(values.ElementAt(k).Value, CultureInfo.InvariantCulture);
         }
-        speedUpDurationList = new float[4];
-        enumerable = xDocument.Root.Element("speedupduration").Elements("value");
-        for (int l = 0; l < 4; l++)
+        speedUpDurationList = new float[TotalHpLevel];
+        values = xDocument.Root.Element("speedupduration").Elements("value");
+        for (int l = 0; l < TotalHpLevel; l++)
         {
-            speedUpDurationList[l] = float.Parse(enumerable.ElementAt(l).Value, CultureInfo.InvariantCulture);
+            speedUpDurationList[l] = float.Parse(values.ElementAt(l).Value, CultureInfo.InvariantCulture);
         }
     }
 
@@ -130,14 +130,14 @@ public class Boss : MonoBehaviour, ITarget
         isFirstAction = true;
         hp = maxHp;
         // Every action starts with the same charge. Each Cast then adds one to all four counters.
-        actionCharges = new int[4];
-        for (int i = 0; i < 4; i++)
+        actionCharges = new int[TotalAction];
+        for (int i = 0; i < TotalAction; i++)
         {
             actionCharges[i] = baseCharge;
         }
         // The size comes from data. The rect's position is recomputed on each hitArea read.
         _hitArea = new Rect(transform.position, size);
-        hitAreaPositioning = new Vector3(0f - _hitArea.width / 2f, 0f);
+        hitAreaPositioning = new Vector3(-_hitArea.width / 2f, 0f);
         hitPointPositioning = new Vector3(0f, _hitArea.height / 2f);
         lwf.AddEventHandler("castComplete", OnCastComplete);
         lwf.AddEventHandler("deadComplete", OnDeadComplete);
@@ -161,7 +161,7 @@ public class Boss : MonoBehaviour, ITarget
         // Charges grow only after the pick, so a spent action has to wait several casts before it
         // can be chosen again.
         action = PickAction();
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < TotalAction; i++)
         {
             actionCharges[i]++;
         }
@@ -180,7 +180,7 @@ public class Boss : MonoBehaviour, ITarget
 
     private void OnDeadComplete(LWF.Movie movie, LWF.Button button)
     {
-        UnityEngine.Object.Destroy(base.gameObject);
+        Destroy(gameObject);
     }
 
     private Action PickAction()
@@ -226,8 +226,8 @@ public class Boss : MonoBehaviour, ITarget
     {
         // Higher depth gives a lower sorting order and draws behind. For example, depth 1.5 gives
         // order -150.
-        int num = (int)(depth * -100f);
-        lwf.sortingOrder = num;
+        int order = (int)(depth * -100f);
+        lwf.sortingOrder = order;
     }
 
     private void SetTint(float r, float g, float b)
@@ -239,16 +239,16 @@ public class Boss : MonoBehaviour, ITarget
     {
         // Thresholds are exclusive. With hp 600 of 1000 the ratio is 0.6, giving band 1. Exactly
         // 75% also gives band 1, and 25% or less gives band 3.
-        float num = (float)hp / (float)maxHp;
-        if (num > 0.75f)
+        float ratio = (float)hp / maxHp;
+        if (ratio > 0.75f)
         {
             return 0;
         }
-        if (num > 0.5f)
+        if (ratio > 0.5f)
         {
             return 1;
         }
-        if (num > 0.25f)
+        if (ratio > 0.25f)
         {
             return 2;
         }
@@ -359,21 +359,21 @@ public class Boss : MonoBehaviour, ITarget
         {
             hp = maxHp;
         }
-        this.onHpChanged(hp);
+        onHpChanged(hp);
     }
 
     public void ReduceHp(int value)
     {
         hp -= value;
         // Listeners are notified before the floor at zero, so they can receive a negative hp.
-        this.onHpChanged(hp);
+        onHpChanged(hp);
         if (hp <= 0)
         {
             hp = 0;
             state = State.Dead;
             // Cancelling any pending cast keeps a dead boss from acting again.
             CancelInvoke("Cast");
-            this.onDead(this);
+            onDead(this);
         }
     }
 
@@ -412,7 +412,7 @@ public class Boss : MonoBehaviour, ITarget
         {
             // The rect is centred horizontally on the transform, with its bottom edge at the
             // transform's y.
-            _hitArea.position = base.transform.position + hitAreaPositioning;
+            _hitArea.position = transform.position + hitAreaPositioning;
             return _hitArea;
         }
     }
@@ -420,9 +420,9 @@ public class Boss : MonoBehaviour, ITarget
     /// <summary>
     /// The aim point is half the hit-area height above the transform.
     /// </summary>
-    public Vector2 hitPoint => base.transform.position + hitPointPositioning;
+    public Vector2 hitPoint => transform.position + hitPointPositioning;
 
-    public Vector2 position => base.transform.position;
+    public Vector2 position => transform.position;
 
     public enum State
     {
