@@ -18,14 +18,14 @@ public class Bullet : Projectile
         vx = Mathf.Cos(angle);
         vy = Mathf.Sin(angle);
         // Converts to degrees for the sprite rotation. For example, π/2 gives 90°.
-        float z = angle * 180f / 3.14159274f;
-        base.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, z));
+        float z = angle * 180f / Mathf.PI;
+        transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, z));
     }
 
     public override void Move()
     {
         // The step is per call and is not scaled by frame time.
-        base.transform.position = base.transform.position + new Vector3(vx * speed, vy * speed);
+        transform.position = transform.position + new Vector3(vx * speed, vy * speed);
     }
 
     public void ActivatePiercing()

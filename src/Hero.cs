@@ -105,7 +105,7 @@ public class Hero : LWFObject
         if (_ammo > 0)
         {
             // A free-aimed shot has no target and passes the fixed value 0.8.
-            this.onShoot(this, null, shootingPoint, angle, 0.8f);
+            onShoot(this, null, shootingPoint, angle, 0.8f);
             Shoot();
         }
     }
@@ -118,7 +118,7 @@ public class Hero : LWFObject
             {
                 // One shot per target, each with a random value from 0.1 to 0.4. The whole volley
                 // still costs a single round.
-                this.onShoot(this, target, shootingPoint, Random.GetFloat(0.1f, 0.4f), 0.1f);
+                onShoot(this, target, shootingPoint, Random.GetFloat(0.1f, 0.4f), 0.1f);
             }
             Shoot();
         }
@@ -145,7 +145,7 @@ public class Hero : LWFObject
         // Rotation resets to 0 so the reload animation plays unrotated.
         SetRotation(0f);
         state = State.Reload;
-        reloadLwfObject.gameObject.SetActive(value: true);
+        reloadLwfObject.gameObject.SetActive(true);
         InvokeRepeating("ReloadTick", 0f, 0.1f);
         Invoke("ReloadComplete", reloadSpeed);
         Audio.PlaySfx("sfx hero reload " + (int)id);
@@ -154,15 +154,15 @@ public class Hero : LWFObject
     private void ReloadTick()
     {
         reloadTickCount++;
-        float num = (float)reloadTickCount * 0.1f;
+        float elapsed = reloadTickCount * 0.1f;
         // Maps elapsed time onto frames 1..12. For example, with reloadSpeed 2 s, tick 10 is 1.0
         // s, giving (int)5.5 + 1 = frame 6.
-        int frameNum = (int)(num / reloadSpeed * 11f) + 1;
+        int frameNum = (int)(elapsed / reloadSpeed * 11f) + 1;
         reloadLwfObject.GotoAndStopMovie("mc", frameNum);
-        if (this.onReloadTick != null)
+        if (onReloadTick != null)
         {
             // Progress steps from 0 to 7 over the reload time.
-            this.onReloadTick((int)(num / reloadSpeed * 7f));
+            onReloadTick((int)(elapsed / reloadSpeed * 7f));
         }
     }
 
@@ -171,11 +171,11 @@ public class Hero : LWFObject
         // Ticking must stop before ammo refills so the progress display does not keep advancing.
         CancelInvoke("ReloadTick");
         _ammo = ammoCapacity;
-        reloadLwfObject.gameObject.SetActive(value: false);
+        reloadLwfObject.gameObject.SetActive(false);
         Idle();
-        if (this.onReloadComplete != null)
+        if (onReloadComplete != null)
         {
-            this.onReloadComplete(this);
+            onReloadComplete(this);
         }
     }
 
