@@ -85,8 +85,8 @@ public class Enemy : MonoBehaviour, ITarget
 		_hitArea = new Rect(transform.position, EnemyStatus.GetSize(id));
 		hpBar.transform.position = new Vector3(hpBar.transform.position.x, _hitArea.height + 0.1f);
 		
-		statusValues = new float[4];
-		for (int i = 0; i < 4; i++)
+		statusValues = new float[EnemyStatus.TotalStatus];
+		for (int i = 0; i < EnemyStatus.TotalStatus; i++)
 			statusValues[i] = EnemyStatus.GetStatusValue(id, (EnemyStatus.Status)i);
 		
 		// statusValues must be filled first, because maxHp reads it.

@@ -32,18 +32,18 @@ public class EnemyStatus
 	
 	public static void LoadData()
 	{
-		nameList = new string[21];
-		descriptionList = new string[21];
-		abilityList = new string[21];
-		infoList = new string[21];
-		statusValuesList = new float[21, 4];
-		sizeList = new Vector2[21];
+		nameList = new string[Enemy.TotalEnemies];
+		descriptionList = new string[Enemy.TotalEnemies];
+		abilityList = new string[Enemy.TotalEnemies];
+		infoList = new string[Enemy.TotalEnemies];
+		statusValuesList = new float[Enemy.TotalEnemies, TotalStatus];
+		sizeList = new Vector2[Enemy.TotalEnemies];
 		
 		TextAsset file = (TextAsset)Resources.Load("XML/Enemy");
 		XDocument document = XDocument.Parse(file.text);
 		var enemyList = document.Root.Elements("enemy");
 		
-		for (int i = 0; i < 21; i++)
+		for (int i = 0; i < Enemy.TotalEnemies; i++)
 		{
 			XElement enemy = enemyList.ElementAt(i);
 			
@@ -58,7 +58,7 @@ public class EnemyStatus
 				infoList[i] += "- " + list.ElementAt(j).Value.Trim() + "\n";
 			
 			var statusList = enemy.Element("statuslist").Elements("status");
-			for (int j = 0; j < 4; j++)
+			for (int j = 0; j < TotalStatus; j++)
 				statusValuesList[i, j] = float.Parse(statusList.ElementAt(j).Value, CultureInfo.InvariantCulture);
 			
 			float width = float.Parse(enemy.Element("width").Value, CultureInfo.InvariantCulture);
@@ -69,7 +69,7 @@ public class EnemyStatus
 	
 	public static void New()
 	{
-		isIntroducedList = new bool[21];
+		isIntroducedList = new bool[Enemy.TotalEnemies];
 		
 		for (int i = 0; i < 20; i++)
 			isIntroducedList[i] = false;

@@ -44,17 +44,17 @@ public class HeroStatus
 	
 	public static void LoadData()
 	{
-		nameList = new string[3];
-		descriptionList = new string[3];
-		statusTitleList = new string[3, 5];
-		statusDescriptionList = new string[3, 5];
+		nameList = new string[Hero.TotalHeroes];
+		descriptionList = new string[Hero.TotalHeroes];
+		statusTitleList = new string[Hero.TotalHeroes, TotalStatus];
+		statusDescriptionList = new string[Hero.TotalHeroes, TotalStatus];
 		// Levels run 0 to MaxLevel, so 11 slots. There are 6 stats because one Skill entry in the
 		// XML fills both Skill and SkillChance.
-		statusValueList = new float[3, 6, 11];
+		statusValueList = new float[Hero.TotalHeroes, 6, 11];
 		// Costs cover only the five levelled stats, because SkillChance is bought together with
 		// Skill.
-		statusCostList = new int[3, 5, 11];
-		criticalChanceList = new int[3];
+		statusCostList = new int[Hero.TotalHeroes, TotalStatus, 11];
+		criticalChanceList = new int[Hero.TotalHeroes];
 
 		TextAsset file = (TextAsset)Resources.Load("XML/Hero");
 		XDocument document = XDocument.Parse(file.text);
@@ -62,7 +62,7 @@ public class HeroStatus
 		
 		// The XML needs at least three heroes, each with five statuses holding 11 values and 11
 		// costs; ElementAt throws on fewer, and extra entries are ignored.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Hero.TotalHeroes; i++)
 		{
 			XElement hero = heroList.ElementAt(i);
 			
@@ -70,7 +70,7 @@ public class HeroStatus
 			descriptionList[i] = hero.Element("description").Value.Trim();
 			
 			IEnumerable<XElement> statusList = hero.Element("statuslist").Elements("status");
-			for (int j = 0; j < 5; j++)
+			for (int j = 0; j < TotalStatus; j++)
 			{
 				XElement status = statusList.ElementAt(j);
 				
@@ -108,17 +108,17 @@ public class HeroStatus
 	
 	public static void New()
 	{
-		isUnlockedList = new bool[3];
-		isAssignedList = new bool[3];
-		statusLevelList = new int[3, 5];
-		cooldownTimeMarkList = new DateTime[3];
+		isUnlockedList = new bool[Hero.TotalHeroes];
+		isAssignedList = new bool[Hero.TotalHeroes];
+		statusLevelList = new int[Hero.TotalHeroes, TotalStatus];
+		cooldownTimeMarkList = new DateTime[Hero.TotalHeroes];
 		
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Hero.TotalHeroes; i++)
 		{
 			isUnlockedList[i] = false;
 			isAssignedList[i] = false;
 			
-			for (int j = 0; j < 5; j++)
+			for (int j = 0; j < TotalStatus; j++)
 				statusLevelList[i, j] = 0;
 			
 			// A mark of now means no cooldown is pending.
@@ -134,19 +134,19 @@ public class HeroStatus
 	
 	public static void Load()
 	{
-		isUnlockedList = new bool[3];
-		isAssignedList = new bool[3];
-		statusLevelList = new int[3, 5];
-		cooldownTimeMarkList = new DateTime[3];
+		isUnlockedList = new bool[Hero.TotalHeroes];
+		isAssignedList = new bool[Hero.TotalHeroes];
+		statusLevelList = new int[Hero.TotalHeroes, TotalStatus];
+		cooldownTimeMarkList = new DateTime[Hero.TotalHeroes];
 		
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Hero.TotalHeroes; i++)
 		{
 			// Keys carry the hero index and stat index, for example "hero_status_level2_4" for
 			// hero 2's Skill. These keys must match Save exactly.
 			isUnlockedList[i] = PlayerPrefsX.GetBool("hero_is_unlocked" + i);
 			isAssignedList[i] = PlayerPrefsX.GetBool("hero_is_assigned" + i);
 			
-			for (int j = 0; j < 5; j++)
+			for (int j = 0; j < TotalStatus; j++)
 				statusLevelList[i, j] = PlayerPrefsX.GetInt("hero_status_level" + i + "_" + j);
 			
 			// Stored as the decimal text of DateTime.ToBinary, so the DateTime kind survives the
@@ -159,12 +159,12 @@ public class HeroStatus
 	
 	public static void Save()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Hero.TotalHeroes; i++)
 		{
 			PlayerPrefsX.SetBool("hero_is_unlocked" + i, isUnlockedList[i]);
 			PlayerPrefsX.SetBool("hero_is_assigned" + i, isAssignedList[i]);
 			
-			for (int j = 0; j < 5; j++)
+			for (int j = 0; j < TotalStatus; j++)
 				PlayerPrefsX.SetInt("hero_status_level" + i + "_" + j, statusLevelList[i, j]);
 
 			PlayerPrefsX.SetString("hero_cooldown_time_mark" + i, cooldownTimeMarkList[i].ToBinary().ToString());

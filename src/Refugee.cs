@@ -36,10 +36,10 @@ public class Refugee : MonoBehaviour, ITarget {
 		_hitArea = new Rect (transform.position, RefugeeStatus.GetSize (id));
 		hpBar.transform.position = new Vector3 (hpBar.transform.position.x, _hitArea.height + 0.1f);
 
-		statusValues = new float[4];
+		statusValues = new float[RefugeeStatus.TotalStatus];
 		// The four slots follow the first four RefugeeStatus.Status values, which the properties
 		// below index by Hp, Speed, Gold and Torch.
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < RefugeeStatus.TotalStatus; i++) {
 			statusValues [i] = RefugeeStatus.GetStatusValue (id, (RefugeeStatus.Status)i);
 		}
 

@@ -30,10 +30,10 @@ public class RefugeeStatus : MonoBehaviour
 	
 	public static void LoadData()
 	{
-		nameList = new string[2];
-		descriptionList = new string[2];
-		statusValuesList = new float[2, 4];
-		sizeList = new Vector2[2];
+		nameList = new string[Refugee.TotalRefugees];
+		descriptionList = new string[Refugee.TotalRefugees];
+		statusValuesList = new float[Refugee.TotalRefugees, TotalStatus];
+		sizeList = new Vector2[Refugee.TotalRefugees];
 		
 		TextAsset file = (TextAsset)Resources.Load("XML/Refugee");
 		XDocument document = XDocument.Parse(file.text);
@@ -41,7 +41,7 @@ public class RefugeeStatus : MonoBehaviour
 		
 		// The XML needs at least two refugees, each with four statuses, a width and a height;
 		// ElementAt throws on fewer, and extras are ignored.
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < Refugee.TotalRefugees; i++)
 		{
 			XElement refugee = refugeeList.ElementAt(i);
 			
@@ -49,7 +49,7 @@ public class RefugeeStatus : MonoBehaviour
 			descriptionList[i] = refugee.Element("description").Value.Trim();
 			
 			var statusList = refugee.Element("statuslist").Elements("status");
-			for (int j = 0; j < 4; j++)
+			for (int j = 0; j < TotalStatus; j++)
 				statusValuesList[i, j] = float.Parse(statusList.ElementAt(j).Value, CultureInfo.InvariantCulture);
 			
 			float width = float.Parse(refugee.Element("width").Value, CultureInfo.InvariantCulture);
@@ -60,9 +60,9 @@ public class RefugeeStatus : MonoBehaviour
 	
 	public static void New()
 	{
-		isIntroducedList = new bool[2];
+		isIntroducedList = new bool[Refugee.TotalRefugees];
 		
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < Refugee.TotalRefugees; i++)
 			isIntroducedList[i] = false;
 	}
 	

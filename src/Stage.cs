@@ -47,7 +47,7 @@ public class Stage
 		descriptionList = new string[TotalStage + 1];
 		intervalList = new float[TotalStage + 1];
 		// Index 0 of each stage row is unused; enemy ids run 0 to 20, giving 21 columns per stage.
-		enemyList = new int[TotalStage + 1, 21];
+		enemyList = new int[TotalStage + 1, Enemy.TotalEnemies];
 
 		TextAsset text = (TextAsset)Resources.Load("XML/Stage");
 		XDocument document = XDocument.Parse(text.text);
@@ -70,7 +70,7 @@ public class Stage
 
 				XElement enemylist = child.Element("enemylist");
 				{
-					for (int j = 0; j < 21; j++)
+					for (int j = 0; j < Enemy.TotalEnemies; j++)
 					{
 						// An id missing from the list keeps its count at 0, so that enemy never
 						// spawns in that stage.
@@ -193,8 +193,8 @@ public class Stage
 			totalEnemy = 0;
 			enemySpawned = 0;
 			// A fresh copy of the counts, because SpawnEnemy decrements them as it draws.
-			activeEnemyList = new int[21];
-			for (int i = 0; i < 21; i++)
+			activeEnemyList = new int[Enemy.TotalEnemies];
+			for (int i = 0; i < Enemy.TotalEnemies; i++)
 			{
 				int enemyAmount = enemyList[stage, i];
 				activeEnemyList[i] = enemyAmount;
@@ -326,7 +326,7 @@ public class Stage
 			// empty.
 			int draw = Random.GetInteger(1, enemyLeft);
 			int cumulative = 0;
-			for (int i = 0; i < 21; i++)
+			for (int i = 0; i < Enemy.TotalEnemies; i++)
 			{
 				cumulative += activeEnemyList[i];
 				if (draw <= cumulative)
