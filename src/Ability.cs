@@ -41,15 +41,15 @@ public class Ability : MonoBehaviour
 
         // LoadData must run before any Ability's Start, since Start reads cooldownList and
         // unlockingStageList.
-        TextAsset TA = (TextAsset)Resources.Load("XML/Ability");
-        XDocument xml = XDocument.Parse(TA.text);
-        var AbilityElem = xml.Root.Elements("ability");
+        TextAsset text = (TextAsset)Resources.Load("XML/Ability");
+        XDocument xml = XDocument.Parse(text.text);
+        var abilityElements = xml.Root.Elements("ability");
         for(int i = 0; i < TotalAbility; i++)
         {
             // The i-th <ability> element in document order fills slot i, so reordering the file
             // reassigns data between abilities. Fewer than TotalAbility elements makes ElementAt
             // throw.
-            XElement abilityElem = AbilityElem.ElementAt(i);
+            XElement abilityElem = abilityElements.ElementAt(i);
             nameList[i] = abilityElem.Element("name").Value.Trim();
             descriptionList[i] = abilityElem.Element("description").Value.Trim();
             cooldownList[i] = float.Parse(abilityElem.Element("cooldown").Value, CultureInfo.InvariantCulture);

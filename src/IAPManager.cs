@@ -51,7 +51,7 @@ public class IAPManager : IStoreListener {
         return PurchaseProcessingResult.Complete;
     }
 
-    public void OnPurchaseFailed(Product i, PurchaseFailureReason p) {
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason) {
     }
 
     public void Purchase(string productId, System.Action<string> onPurchaseSuccess = null) {

@@ -68,13 +68,13 @@ public class Stage
 			{
 				intervalList[i] = float.Parse(child.Element("interval").Value, CultureInfo.InvariantCulture);
 
-				XElement enemylist = child.Element("enemylist");
+				XElement enemyListElement = child.Element("enemylist");
 				{
 					for (int j = 0; j < Enemy.TotalEnemies; j++)
 					{
 						// An id missing from the list keeps its count at 0, so that enemy never
 						// spawns in that stage.
-						XElement childEnemy = enemylist.Descendants().Where(x => int.Parse(x.Attribute("id").Value) == j).FirstOrDefault();
+						XElement childEnemy = enemyListElement.Descendants().Where(x => int.Parse(x.Attribute("id").Value) == j).FirstOrDefault();
 						if (childEnemy != null)
 						{
 							int enemyAmount = int.Parse(childEnemy.Value);

@@ -44,17 +44,17 @@ public class UpgradeTree
 		var branchTree = document.Root.Elements("branch");
 		for (int i = 0; i < TotalBranches; i++)
 		{
-			XElement child = branchTree.ElementAt(i);
-			var levelTree = child.Elements("level");
+			XElement branch = branchTree.ElementAt(i);
+			var levelTree = branch.Elements("level");
 
 			for (int j = 1; j <= MaxLevel; j++)
 			{
-				XElement child2 = levelTree.ElementAt(j - 1);
+				XElement level = levelTree.ElementAt(j - 1);
 
-				titleList[i, j] = child2.Element("title").Value.Trim();
-				descriptionList[i, j] = child2.Element("description").Value.Trim();
-				valueList[i, j] = float.Parse(child2.Element("value").Value, CultureInfo.InvariantCulture);
-				costList[i, j] = int.Parse(child2.Element("cost").Value);
+				titleList[i, j] = level.Element("title").Value.Trim();
+				descriptionList[i, j] = level.Element("description").Value.Trim();
+				valueList[i, j] = float.Parse(level.Element("value").Value, CultureInfo.InvariantCulture);
+				costList[i, j] = int.Parse(level.Element("cost").Value);
 
 				// The value is written into the description once, at load time, using the current
 				// culture's number format.
