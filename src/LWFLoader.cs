@@ -10,13 +10,9 @@ public class LWFLoader : LWFObject
 	[SerializeField]
 	private bool playOnce;
 
-	public LWFLoader()
-	{
-	}
-
 	public static void SetLoader()
 	{
-		LWFObject.SetLoader(new Func<string, byte[]>((string name) =>
+		LWFObject.SetLoader((string name) =>
 		{
 			TextAsset textAsset = Resources.Load(name) as TextAsset;
 			if (textAsset == null)
@@ -24,15 +20,10 @@ public class LWFLoader : LWFObject
 				return null;
 			}
 			return textAsset.bytes;
-		}), new Func<string, Texture2D>((string name) =>
+		}, (string name) =>
 		{
-			Texture2D texture2D = Resources.Load(name) as Texture2D;
-			if (texture2D == null)
-			{
-				return null;
-			}
-			return texture2D;
-		}), null);
+			return Resources.Load(name) as Texture2D;
+		}, null);
 	}
 
 	private void Start()
@@ -47,7 +38,7 @@ public class LWFLoader : LWFObject
 		// Resource path, e.g. source "hero" loads "LWFAssets/hero.swf/hero".
 		base.Load ("LWFAssets/" + source + ".swf/" + source);
 		if (playOnce) {
-			AddEventHandler("complete", new Action<Movie, Button> (this.OnComplete));
+			AddEventHandler("complete", OnComplete);
 		}
 	}
 	

@@ -106,12 +106,12 @@ public class Refugee : MonoBehaviour, ITarget {
 	}
 	public float speed {
 		get {
-			return statusValues [(int)RefugeeStatus.Status.Speed] * Random.GetFloat (0.8f, 1.2f);;
+			return statusValues [(int)RefugeeStatus.Status.Speed] * Random.GetFloat (0.8f, 1.2f);
 		}
 	}
 	public float goldPercentageReward {
 		get {
-			return statusValues [(int)RefugeeStatus.Status.GoldPercentageReward] * Random.GetFloat (0.5f, 1.5f);;
+			return statusValues [(int)RefugeeStatus.Status.GoldPercentageReward] * Random.GetFloat (0.5f, 1.5f);
 		}
 	}
 	public int lifeReward {

@@ -307,7 +307,7 @@ public class Stage
 	{
 		// Gives 0 to 1 in campaign stages; in survival totalEnemy is not set by Start, so the
 		// result has no meaning there.
-		return (float)enemySpawned / (float)totalEnemy;
+		return (float)enemySpawned / totalEnemy;
 	}
 
 	public static int GetCurrentWave()

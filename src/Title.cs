@@ -95,7 +95,7 @@ public class Title : MonoBehaviour
 		var opening = Instantiate(openingPrefab).transform.FindChild("LWF").GetComponent<LWFObject>();
 		// The movie's "trigger" event loads the game when the opening finishes, the same path the
 		// skip button takes.
-		opening.AddEventHandler("trigger", new System.Action<LWF.Movie, LWF.Button>(LoadGame));
+		opening.AddEventHandler("trigger", LoadGame);
 
 		buttonSkipOpening.gameObject.SetActive(true);
 		buttonSkipOpening.onClick.AddListener(OnClickSkipOpening);

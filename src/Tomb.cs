@@ -37,12 +37,12 @@ public class Tomb : MonoBehaviour, ITarget {
     public void IncreaseHp(int value) {
         hp += value;
         if(hp > maxHp) hp = maxHp;
-        hpBar.value = (float)hp / (float)maxHp;
+        hpBar.value = (float)hp / maxHp;
     }
 
     public void ReduceHp(int value) {
         hp -= value;
-        hpBar.value = (float)hp / (float)maxHp;
+        hpBar.value = (float)hp / maxHp;
         if(hp <= 0) {
             hpBar.gameObject.SetActive(false);
             lwf.GotoAndPlayMovie("_root.mc", "destroy", false);

@@ -27,7 +27,7 @@ public class Victory : MonoBehaviour {
     private void OnBadgeTrigger(Movie movie, Button button) {
         if(!noGem) {
             lwfBadge.ClearEventHandler("trigger");
-            for(int i = 1; i <= 3; i++) {
+            for(int i = 1; i <= Stage.TotalGemPerStage; i++) {
                 transform.FindChild("Gem " + i).gameObject.SetActive(true);
             }
             this.ShowGem();
@@ -52,7 +52,7 @@ public class Victory : MonoBehaviour {
         if(++gem < totalGem) {
             Invoke("ShowGem", 0.7f);
         } else {
-            if(gem == 3) {
+            if(gem == Stage.TotalGemPerStage) {
                 transform.FindChild("Shine").gameObject.SetActive(true);
             }
             this.Finish();
@@ -66,7 +66,7 @@ public class Victory : MonoBehaviour {
     private void OnBadgeFinish(Movie movie, Button button) {
         lwfBadge.ClearEventHandler("finish");
         transform.FindChild("Shine").gameObject.SetActive(false);
-        for(int i = 1; i <= 3; i++) {
+        for(int i = 1; i <= Stage.TotalGemPerStage; i++) {
             transform.FindChild("Gem " + i).gameObject.SetActive(false);
         }
     }
